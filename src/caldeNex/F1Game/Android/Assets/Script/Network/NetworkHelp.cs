@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class NetworkHelp : MonoBehaviour {
+
+
+
+    void OnMouseUp()
+    {
+    }
+
+    // Update is called once per frame
+    void Update () {
+		
+	}
+}

@@ -1,0 +1,4 @@
+public class _versao
+{
+	public static string versao = "1.0";
+}

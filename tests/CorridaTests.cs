@@ -131,5 +131,12 @@ public class CorridaTests
 		a.GetComponent<ContaVoltas>().voltas = 1;
 		cena.Quadro();
 		Assert.Equal(1, a.GetComponent<MoveCar>().posicao);
+
+		// quem termina atrás de outro não ganha
+		b.GetComponent<ContaVoltas>().voltas = 2;
+		cena.Quadro();
+		a.GetComponent<ContaVoltas>().voltas = Principal.voltas + 1;
+		cena.Quadro();
+		Assert.Equal("msg/TenteNovamente", Mensagem());
 	}
 }

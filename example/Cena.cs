@@ -127,8 +127,8 @@ public class Cena
 		GameObject objeto = GameObject.Find(linha);
 		if (linha.StartsWith("wait ")) {
 			for (int i = (int)(50 * double.Parse(linha.Substring(5), CultureInfo.InvariantCulture)); i > 0; i--) {
-				Quadro();
 				Thread.Sleep(20);
+				Quadro();
 			}
 		} else if (objeto != null) {
 			objeto.SendMessage("OnMouseUp");
@@ -156,8 +156,10 @@ public class Cena
 		s.AppendLine("track: " + Texto(GameObject.Find("nome_pista").transform) + " (" + pecas + " pieces under pista), lobby laps: "
 			+ Texto(GameObject.Find("CameraNetwork").transform.Find("multiplayer").Find("voltas")));
 		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro")) {
+			WheelCar rodas = carro.GetComponent<WheelCar>();
 			s.AppendLine("car '" + Texto(carro.transform.Find("PlayerName")) + "' #" + ColorUtility.ToHtmlStringRGB(carro.transform.Find("f1carroCap").Find("Carro").GetComponent<MeshRenderer>().material.color)
-				+ " at " + carro.transform.position + " heading " + carro.transform.eulerAngles.y);
+				+ " at " + carro.transform.position + " heading " + carro.transform.eulerAngles.y + ", wheels: motor " + rodas.rearWheel1.motorTorque
+				+ " brake " + rodas.rearWheel1.brakeTorque + " steer " + rodas.frontWheel1.steerAngle);
 		}
 		if (Camera.main != null && GUI.rotulos.Count > 0) {
 			Transform status = Camera.main.transform.Find("status");

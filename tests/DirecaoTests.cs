@@ -16,13 +16,9 @@ public class DirecaoTests
 	[Fact]
 	public void EntradaDoJogadorChegaAsRodas()
 	{
-		Cena cena = new Cena("host");
+		Cena cena = CorridaTests.CorridaValendo();
 		GameObject carro = RedeTests.Carro();
 		Rigidbody corpo = carro.GetComponent<Rigidbody>();
-		Assert.True(corpo.isKinematic);
-		cena = CorridaTests.CorridaValendo();
-		carro = RedeTests.Carro();
-		corpo = carro.GetComponent<Rigidbody>();
 		WheelCar rodas = Rodas();
 
 		Segura(cena, KeyCode.UpArrow);

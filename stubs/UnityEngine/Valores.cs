@@ -44,7 +44,7 @@ namespace UnityEngine
 		{
 			color = new Color();
 			int rgb;
-			if (html.Length != 7 || html[0] != '#' || !int.TryParse(html.Substring(1), NumberStyles.HexNumber, null, out rgb)) { return false; }
+			if (!int.TryParse(html.Substring(1), NumberStyles.HexNumber, null, out rgb)) { return false; }
 			color = new Color((rgb >> 16) / 255f, ((rgb >> 8) & 255) / 255f, (rgb & 255) / 255f);
 			return true;
 		}

@@ -41,6 +41,13 @@ public class RedeTests
 		Assert.Equal("127.0.0.1", NetworkManager.singleton.networkAddress);
 		Assert.True(Ligada("CameraNetwork"));
 
+		// o carro do host chega com as voltas que o host já escolheu
+		cena.CriaCarro(false, false).GetComponent<NetworkPlayer>().syncVoltasPista = 5;
+		cena.Quadro();
+		Assert.Equal(5, Principal.voltas);
+		Assert.Equal("5", GameObject.Find("CameraNetwork").transform.Find("multiplayer").Find("voltas").GetComponent<TextMesh>().text);
+		Principal.voltas = 3;
+
 		cena.Executa("Escape");
 		Assert.False(NetworkManager.singleton.cliente);
 

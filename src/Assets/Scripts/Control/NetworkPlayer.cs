@@ -56,6 +56,10 @@ public class NetworkPlayer : NetworkBehaviour
 		OnChangePlayerName(syncPlayerName);
 		OnChangePlayerVoltas(syncPlayerVoltas);
 		OnChangeNomePista(syncNomePista);
+		if (syncVoltasPista > 0)
+		{
+			OnChangeVoltasPista(syncVoltasPista);
+		}
 		if (isLocalPlayer)
 		{
 			OnChangeStartGame(syncGameStarted);

@@ -33,24 +33,20 @@ public class NetworkPlayer : NetworkBehaviour
 
 	private void Start()
 	{
-		GameObject gameObject = GameObject.Find("pista");
-		base.transform.SetParent(gameObject.transform);
+		transform.SetParent(GameObject.Find("pista").transform);
 		cameraPrincipal = Camera.main;
 		cameraNetwork = GameObject.Find("CameraNetwork").GetComponent<Camera>();
 		cameraMapa = GameObject.Find("CameraMapa").GetComponent<Camera>();
 		telaMultiplayer = cameraNetwork.transform.Find("multiplayer").gameObject;
 		if (isLocalPlayer)
 		{
-			MoveCar component = base.gameObject.GetComponent<MoveCar>();
-			component.isPrincipal = true;
+			GetComponent<MoveCar>().isPrincipal = true;
 			GetComponent<AudioListener>().enabled = true;
 			CmdSetPlayerName(Principal.nomePrincipal);
 			CmdSetPlayerColor(ColorUtility.ToHtmlStringRGB(Principal.corPrincipal));
-			cameraPrincipal.GetComponent<CameraSmoothFollow>().target = base.gameObject.transform;
-			cameraMapa.GetComponent<CameraSmoothFollow>().target = base.gameObject.transform;
-			Transform transform = base.transform.Find("PlayerName");
-			MeshRenderer component2 = transform.GetComponent<MeshRenderer>();
-			component2.enabled = false;
+			cameraPrincipal.GetComponent<CameraSmoothFollow>().target = transform;
+			cameraMapa.GetComponent<CameraSmoothFollow>().target = transform;
+			transform.Find("PlayerName").GetComponent<MeshRenderer>().enabled = false;
 		}
 		OnChangePlayerColor(syncPlayerColor);
 		OnChangePlayerName(syncPlayerName);
@@ -75,10 +71,9 @@ public class NetworkPlayer : NetworkBehaviour
 		}
 		if (isServer && isLocalPlayer && syncGameStarted)
 		{
-			GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-			foreach (GameObject gameObject in array)
+			foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 			{
-				NetworkPlayer networkPlayer = gameObject.GetComponents<NetworkPlayer>()[0];
+				NetworkPlayer networkPlayer = carro.GetComponents<NetworkPlayer>()[0];
 				if (!networkPlayer.syncGameStarted)
 				{
 					networkPlayer.syncGameStarted = true;
@@ -106,13 +101,12 @@ public class NetworkPlayer : NetworkBehaviour
 	{
 		syncPlayerColor = rgb;
 		ColorUtility.TryParseHtmlString("#" + rgb, out color);
-		Transform transform = base.transform.Find("f1carroCap").Find("Carro");
-		MeshRenderer component = transform.GetComponent<MeshRenderer>();
-		Shader shader = component.material.shader;
+		MeshRenderer meshRenderer = transform.Find("f1carroCap").Find("Carro").GetComponent<MeshRenderer>();
+		Shader shader = meshRenderer.material.shader;
 		Material material = new Material(shader);
 		material.name = "temp";
 		material.color = color;
-		component.material = material;
+		meshRenderer.material = material;
 	}
 
 	private void OnChangePlayerVoltas(int voltas)
@@ -132,30 +126,28 @@ public class NetworkPlayer : NetworkBehaviour
 	private void OnChangePlayerName(string name)
 	{
 		syncPlayerName = name;
-		Transform transform = base.transform.Find("PlayerName");
-		TextMesh component = transform.GetComponent<TextMesh>();
-		component.text = name;
+		transform.Find("PlayerName").GetComponent<TextMesh>().text = name;
 	}
 
 	public void OnMoveTo(Vector3 newPosition)
 	{
-		base.transform.position = newPosition;
+		transform.position = newPosition;
 	}
 
 	public void OnRotateTo(Quaternion newRotation)
 	{
-		base.transform.rotation = newRotation;
+		transform.rotation = newRotation;
 	}
 
 	public void ResetVoltas(GameObject carro)
 	{
-		ContaVoltas component = carro.GetComponent<ContaVoltas>();
-		component.voltas = 0;
-		component.passouAntes = false;
-		component.passouDepois = false;
-		MoveCar component2 = carro.GetComponent<MoveCar>();
-		component2.isBot = false;
-		component2.stopImediately();
+		ContaVoltas contaVoltas = carro.GetComponent<ContaVoltas>();
+		contaVoltas.voltas = 0;
+		contaVoltas.passouAntes = false;
+		contaVoltas.passouDepois = false;
+		MoveCar moveCar = carro.GetComponent<MoveCar>();
+		moveCar.isBot = false;
+		moveCar.stopImediately();
 		if (isServer)
 		{
 			carro.GetComponent<NetworkPlayer>().syncPlayerVoltas = 0;
@@ -164,8 +156,7 @@ public class NetworkPlayer : NetworkBehaviour
 
 	public void ResetVoltasAll()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		foreach (GameObject carro in array)
+		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 		{
 			ResetVoltas(carro);
 		}
@@ -178,27 +169,24 @@ public class NetworkPlayer : NetworkBehaviour
 			return;
 		}
 		GameObject network_pista = GameObject.Find("network_pista");
-		GameObject gameObject = GameObject.Find("pista");
-		GameObject gameObject2 = GameObject.Find("nome_pista");
-		TextMesh component = gameObject2.GetComponent<TextMesh>();
-		component.text = nome;
-		GameObject[] array = GameObject.FindGameObjectsWithTag("peca-pista");
-		foreach (GameObject obj in array)
+		GameObject pista = GameObject.Find("pista");
+		GameObject.Find("nome_pista").GetComponent<TextMesh>().text = nome;
+		foreach (GameObject obj in GameObject.FindGameObjectsWithTag("peca-pista"))
 		{
 			Object.Destroy(obj);
 		}
 		Pista.carregaPista(network_pista, nome);
-		Pista.carregaPista(gameObject, nome);
+		Pista.carregaPista(pista, nome);
 		Util.SetLayerRecursively(network_pista, network_pista.layer);
-		float num = 7f / (float)Pista.rows;
-		float num2 = 8f / (float)Pista.cols;
-		float num3 = num;
-		if (num3 > num2)
+		float escalaLinhas = 7f / Pista.rows;
+		float escalaColunas = 8f / Pista.cols;
+		float escala = escalaLinhas;
+		if (escala > escalaColunas)
 		{
-			num3 = num2;
+			escala = escalaColunas;
 		}
-		num3 *= 0.012f;
-		network_pista.transform.localScale = new Vector3(num3, num3, num3);
+		escala *= 0.012f;
+		network_pista.transform.localScale = new Vector3(escala, escala, escala);
 		posiciona("startPos (1)", 1);
 		posiciona("startPos (2)", 2);
 		posiciona("startPos (3)", 3);
@@ -219,8 +207,7 @@ public class NetworkPlayer : NetworkBehaviour
 			syncVoltasPista = voltas;
 		}
 		Principal.voltas = voltas;
-		TextMesh component = telaMultiplayer.transform.Find("voltas").GetComponent<TextMesh>();
-		component.text = string.Empty + voltas;
+		telaMultiplayer.transform.Find("voltas").GetComponent<TextMesh>().text = string.Empty + voltas;
 	}
 
 	private void OnChangeStartGame(bool val)
@@ -245,7 +232,7 @@ public class NetworkPlayer : NetworkBehaviour
 			}
 			else
 			{
-				ResetVoltas(base.gameObject);
+				ResetVoltas(gameObject);
 			}
 			Principal.getInstance().Iniciar();
 		}
@@ -258,26 +245,23 @@ public class NetworkPlayer : NetworkBehaviour
 		}
 	}
 
-	private void posiciona(string nomeCarro, int pos)
+	private void posiciona(string nomePosicao, int pos)
 	{
-		GameObject gameObject = GameObject.Find("pista");
-		Transform transform = gameObject.transform.Find(nomeCarro);
-		transform.transform.localPosition = Pista.Posicao[pos];
-		Util.setEulerAngleY(transform.transform, Pista.iniDir);
+		Transform startPos = GameObject.Find("pista").transform.Find(nomePosicao);
+		startPos.localPosition = Pista.Posicao[pos];
+		Util.setEulerAngleY(startPos, Pista.iniDir);
 	}
 
 	private void posicionaPlayer()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		GameObject[] array2 = GameObject.FindGameObjectsWithTag("start-pos");
-		int num = 0;
-		GameObject[] array3 = array;
-		foreach (GameObject gameObject in array3)
+		GameObject[] carros = GameObject.FindGameObjectsWithTag("carro");
+		GameObject[] startPos = GameObject.FindGameObjectsWithTag("start-pos");
+		int pos = 0;
+		foreach (GameObject carro in carros)
 		{
-			num++;
-			NetworkPlayer component = gameObject.GetComponent<NetworkPlayer>();
-			gameObject.transform.position = Pista.Posicao[num];
-			Util.setEulerAngleY(gameObject.transform, Pista.iniDir);
+			pos++;
+			carro.transform.position = Pista.Posicao[pos];
+			Util.setEulerAngleY(carro.transform, Pista.iniDir);
 		}
 	}
 
@@ -336,11 +320,9 @@ public class NetworkPlayer : NetworkBehaviour
 		if (!syncGameStarted)
 		{
 			OnChangeStartGame(true);
-			GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-			foreach (GameObject gameObject in array)
+			foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 			{
-				NetworkPlayer component = gameObject.GetComponent<NetworkPlayer>();
-				component.syncGameStarted = true;
+				carro.GetComponent<NetworkPlayer>().syncGameStarted = true;
 			}
 		}
 	}
@@ -354,11 +336,9 @@ public class NetworkPlayer : NetworkBehaviour
 		else if (syncGameStarted)
 		{
 			OnChangeStartGame(false);
-			GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-			foreach (GameObject gameObject in array)
+			foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 			{
-				NetworkPlayer component = gameObject.GetComponent<NetworkPlayer>();
-				component.syncGameStarted = false;
+				carro.GetComponent<NetworkPlayer>().syncGameStarted = false;
 			}
 			OnChangeNomePista(syncNomePista);
 		}
@@ -366,17 +346,14 @@ public class NetworkPlayer : NetworkBehaviour
 
 	private void NetworkStopClient()
 	{
-		GameObject gameObject = GameObject.Find("NetworkManager");
-		NetworkManager component = gameObject.GetComponent<NetworkManager>();
-		component.StopClient();
+		GameObject.Find("NetworkManager").GetComponent<NetworkManager>().StopClient();
 	}
 
 	public static NetworkPlayer getNetworkServerPlayer()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		foreach (GameObject gameObject in array)
+		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 		{
-			NetworkPlayer networkPlayer = gameObject.GetComponents<NetworkPlayer>()[0];
+			NetworkPlayer networkPlayer = carro.GetComponents<NetworkPlayer>()[0];
 			if (networkPlayer.isServer && networkPlayer.isLocalPlayer)
 			{
 				return networkPlayer;
@@ -387,10 +364,9 @@ public class NetworkPlayer : NetworkBehaviour
 
 	public static NetworkPlayer getNetworkLocalPlayer()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		foreach (GameObject gameObject in array)
+		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 		{
-			NetworkPlayer networkPlayer = gameObject.GetComponents<NetworkPlayer>()[0];
+			NetworkPlayer networkPlayer = carro.GetComponents<NetworkPlayer>()[0];
 			if (networkPlayer.isLocalPlayer)
 			{
 				return networkPlayer;

@@ -34,8 +34,8 @@ public class NetworkServerDedicated : MonoBehaviour
 
 	private void Start()
 	{
-		NetworkStartScene component = Principal.getInstance().GetComponent<NetworkStartScene>();
-		if (!NetworkEventos.isServer && !NetworkEventos.isClient && component.StartAsServer && component.StartAsDedicatedServer)
+		NetworkStartScene startScene = Principal.getInstance().GetComponent<NetworkStartScene>();
+		if (!NetworkEventos.isServer && !NetworkEventos.isClient && startScene.StartAsServer && startScene.StartAsDedicatedServer)
 		{
 			isDedicatedServer = true;
 			PistaAnterior();
@@ -78,15 +78,14 @@ public class NetworkServerDedicated : MonoBehaviour
 		}
 		if (estadoJogo == EstadoJogo.PARADO)
 		{
-			TimeSpan timeSpan = now - inicioJogoParado;
-			if (timeSpan.TotalSeconds > (double)TEMPO_LIMITE_JOGO_PARADO)
+			if ((now - inicioJogoParado).TotalSeconds > TEMPO_LIMITE_JOGO_PARADO)
 			{
 				PistaOk();
 				estadoJogo = EstadoJogo.JOGANDO;
 				Principal.CorridaTerminou = false;
 			}
 		}
-		if (estadoJogo == EstadoJogo.TERMINOU && (now - inicioCorridaTerminou).TotalSeconds > (double)TEMPO_LIMITE_CORRIDA_TERMINOU)
+		if (estadoJogo == EstadoJogo.TERMINOU && (now - inicioCorridaTerminou).TotalSeconds > TEMPO_LIMITE_CORRIDA_TERMINOU)
 		{
 			estadoJogo = EstadoJogo.PARADO;
 			inicioJogoParado = DateTime.Now;
@@ -98,8 +97,7 @@ public class NetworkServerDedicated : MonoBehaviour
 
 	private void PistaOk()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		foreach (GameObject carro in array)
+		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 		{
 			CarroOk(carro);
 		}
@@ -111,49 +109,43 @@ public class NetworkServerDedicated : MonoBehaviour
 		carro.GetComponent<NetworkPlayer>().syncGameStarted = true;
 		carro.GetComponent<NetworkPlayer>().syncPlayerVoltas = 0;
 		carro.GetComponent<ContaVoltas>().voltas = 0;
-		MoveCar component = carro.GetComponent<MoveCar>();
-		component.isBot = false;
-		component.stopImediately();
+		MoveCar moveCar = carro.GetComponent<MoveCar>();
+		moveCar.isBot = false;
+		moveCar.stopImediately();
 	}
 
 	private void TestaCarrosOk()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		foreach (GameObject gameObject in array)
+		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 		{
-			if (!gameObject.GetComponent<NetworkPlayer>().syncGameStarted)
+			if (!carro.GetComponent<NetworkPlayer>().syncGameStarted)
 			{
-				CarroOk(gameObject);
+				CarroOk(carro);
 			}
 		}
 	}
 
 	private void PistaStop()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		foreach (GameObject gameObject in array)
+		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 		{
-			gameObject.GetComponent<NetworkPlayer>().syncGameStarted = false;
+			carro.GetComponent<NetworkPlayer>().syncGameStarted = false;
 		}
 	}
 
 	public void MostraPista()
 	{
-		string text = Principal.nomesPistas[Principal.nPista];
-		GameObject[] array = GameObject.FindGameObjectsWithTag("carro");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		string nomePista = Principal.nomesPistas[Principal.nPista];
+		foreach (GameObject carro in GameObject.FindGameObjectsWithTag("carro"))
 		{
-			NetworkPlayer component = gameObject.GetComponent<NetworkPlayer>();
-			component.syncNomePista = text;
+			carro.GetComponent<NetworkPlayer>().syncNomePista = nomePista;
 		}
 		GameObject pista = GameObject.Find("pista");
-		GameObject[] array3 = GameObject.FindGameObjectsWithTag("peca-pista");
-		foreach (GameObject obj in array3)
+		foreach (GameObject obj in GameObject.FindGameObjectsWithTag("peca-pista"))
 		{
 			UnityEngine.Object.Destroy(obj);
 		}
-		Pista.carregaPista(pista, text);
+		Pista.carregaPista(pista, nomePista);
 		posiciona("startPos (1)", 1);
 		posiciona("startPos (2)", 2);
 		posiciona("startPos (3)", 3);
@@ -166,12 +158,11 @@ public class NetworkServerDedicated : MonoBehaviour
 		posiciona("startPos (10)", 10);
 	}
 
-	private void posiciona(string nomeCarro, int pos)
+	private void posiciona(string nomePosicao, int pos)
 	{
-		GameObject gameObject = GameObject.Find("pista");
-		Transform transform = gameObject.transform.Find(nomeCarro);
-		transform.transform.localPosition = Pista.Posicao[pos];
-		Util.setEulerAngleY(transform.transform, Pista.iniDir);
+		Transform startPos = GameObject.Find("pista").transform.Find(nomePosicao);
+		startPos.localPosition = Pista.Posicao[pos];
+		Util.setEulerAngleY(startPos, Pista.iniDir);
 	}
 
 	public void PistaAnterior()
@@ -204,12 +195,11 @@ public class NetworkServerDedicated : MonoBehaviour
 	{
 		Color color;
 		ColorUtility.TryParseHtmlString("#" + rgb, out color);
-		Transform transform = player.Find("f1carroCap").Find("Carro");
-		MeshRenderer component = transform.GetComponent<MeshRenderer>();
-		Shader shader = component.material.shader;
+		MeshRenderer meshRenderer = player.Find("f1carroCap").Find("Carro").GetComponent<MeshRenderer>();
+		Shader shader = meshRenderer.material.shader;
 		Material material = new Material(shader);
 		material.name = "temp";
 		material.color = color;
-		component.material = material;
+		meshRenderer.material = material;
 	}
 }
